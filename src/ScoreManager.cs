@@ -239,7 +239,7 @@ public class ScoreManager : MonoBehaviour
 
                 if(Social.localUser.authenticated)
                 {
-                    Social.ReportScore(PlayerPrefs.GetInt("hs", 0) * 1000L + PlayerPrefs.GetInt("hsb", PlayerPrefs.GetInt("b", 210)), "YOUR_LEADERBOARD_ID", success => {});
+                    Social.ReportScore(PlayerPrefs.GetInt("hs", 0) * 1000L + PlayerPrefs.GetInt("hsb", PlayerPrefs.GetInt("b", 210)), UIManager.LeaderboardId, success => {});
                 }
                 
             }

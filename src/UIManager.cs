@@ -10,7 +10,7 @@ using GooglePlayGames.BasicApi.Multiplayer;
 
 public class UIManager : MonoBehaviour
 {
-    private const string LeaderboardId = "LEADERBOARD_ID_PLACEHOLDER";
+    public const string LeaderboardId = "LEADERBOARD_ID_PLACEHOLDER";
 
     [SerializeField] private Transform achievementsButton;
     private Coroutine achievementsMoveRoutine;
