@@ -41,6 +41,8 @@ public class Host
     public Host()
     {
         var linear = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        // Prefabs are assets, not part of the scene: under an inactive holder they never run, and
+        // their clones are made at the root, active.
         var prefabs = Make("Prefabs");
         prefabs.SetActive(false);
         var canvas = Make("Canvas");
