@@ -4,7 +4,12 @@ public class ScrollBallSize : MonoBehaviour
 {
     [SerializeField] AnimationCurve curve;
 
-    float halfScreenWidth = Screen.width / 2f;
+    float halfScreenWidth;
+
+    void Awake()
+    {
+        halfScreenWidth = Screen.width / 2f;
+    }
 
     public void Update()
     {

@@ -97,18 +97,28 @@ public class UIManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// These are computed once, when the instance is created, from the screen size at that moment.
-    /// On a 1080-wide screen the left button sits at 270 (off-screen at -540) and the right at 810
-    /// (off-screen at 1620).
+    /// These are computed once, in Awake, from the screen size at that moment (the engine doesn't
+    /// let it be read while the instance is created). On a 1080-wide screen the left button sits
+    /// at 270 (off-screen at -540) and the right at 810 (off-screen at 1620).
     /// </summary>
-    float leftOnScreenX = Screen.width / 4f;
-    float leftOffScreenX = -Screen.width / 2f;
-    float rightOnScreenX = Screen.width * 3 / 4f;
-    float rightOffScreenX = Screen.width * 1.5f;
-    float topY = Screen.height * 0.575f;
-    float botY = Screen.height * 0.425f;
+    float leftOnScreenX;
+    float leftOffScreenX;
+    float rightOnScreenX;
+    float rightOffScreenX;
+    float topY;
+    float botY;
     float delay = 0.1f;
     float duration = 0.25f;
+
+    void Awake()
+    {
+        leftOnScreenX = Screen.width / 4f;
+        leftOffScreenX = -Screen.width / 2f;
+        rightOnScreenX = Screen.width * 3 / 4f;
+        rightOffScreenX = Screen.width * 1.5f;
+        topY = Screen.height * 0.575f;
+        botY = Screen.height * 0.425f;
+    }
 
     public void HandleLeaderboardClick()
     {

@@ -111,7 +111,9 @@ namespace UnityEngine
         /// </summary>
         public T AddComponent<T>() where T : Component, new()
         {
+            Screen.constructing = true;
             var component = new T();
+            Screen.constructing = false;
             Attach(component);
             return component;
         }
@@ -414,6 +416,7 @@ namespace UnityEngine
             Input.Clear();
             Screen.width = 1080;
             Screen.height = 1920;
+            Screen.constructing = false;
             Social.Active = null;
             PlayGamesPlatform.instance = null;
             UnityPurchasing.pays = false;
@@ -427,10 +430,27 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
     }
 
+    /// <summary>
+    /// As in the engine, the size can't be read while a behaviour is being constructed (in a field
+    /// initializer), only from Awake on.
+    /// </summary>
     public static class Screen
     {
-        public static int width = 1080;
-        public static int height = 1920;
+        static int screenWidth = 1080, screenHeight = 1920;
+        internal static bool constructing;
+
+        public static int width { get { return Read(screenWidth); } internal set { screenWidth = value; } }
+
+        public static int height { get { return Read(screenHeight); } internal set { screenHeight = value; } }
+
+        static int Read(int value)
+        {
+            if (constructing)
+            {
+                throw new InvalidOperationException("The screen size is not allowed to be read from a MonoBehaviour constructor (or instance field initializer); read it in Awake or Start instead.");
+            }
+            return value;
+        }
     }
 
     public enum KeyCode
