@@ -219,8 +219,9 @@ public class ScoreManager : MonoBehaviour
 
         if(score > 125 && score % 25 == 0)
         {
-            ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * UnityEngine.Random.Range(1f, 3.5f), 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * UnityEngine.Random.Range(1f, 3.5f), 0.25f, curve2));
+            float size = UnityEngine.Random.Range(1f, 3.5f);
+            ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * size, 0.25f, curve2));
+            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * size, 0.25f, curve2));
         }
     }
 

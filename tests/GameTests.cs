@@ -83,6 +83,9 @@ public class GameTests
         host.Tap(15);
         host.Run("wait 0.3");
         Assert.Equal(1.5f, host.Find("Ball").transform.localScale.x);
+        host.Tap(100);
+        host.Run("wait 0.3");
+        Assert.Equal(host.Find("Ball").transform.localScale, host.Find("BallCollider").transform.localScale);
     }
 
     [Fact]
