@@ -182,24 +182,28 @@ public class UIManager : MonoBehaviour
                     userIds.Add(score.userID);
                     userScores[score.userID] = score;
                 }
-                // The remainder of the value divided by 1000 is the ball id, so 42210 shows ball
-                // 210.
-                playerText.ball.sprite = ballManager.GetSprite((int)(data.PlayerScore.value % 1000));
-                playerText.username.text = "ME";
-                // A rank of 0 means the player has no rank, so the rank field is left blank
-                // instead of showing "0".
-                if (data.PlayerScore.rank != 0)
+                // A failed load has no player score; the player's row then stays as it was.
+                if (data.PlayerScore != null)
                 {
-                    playerText.rank.text = data.PlayerScore.rank.ToString();
-                }
-                else
-                {
-                    playerText.rank.text = string.Empty;
-                }
+                    // The remainder of the value divided by 1000 is the ball id, so 42210 shows ball
+                    // 210.
+                    playerText.ball.sprite = ballManager.GetSprite((int)(data.PlayerScore.value % 1000));
+                    playerText.username.text = "ME";
+                    // A rank of 0 means the player has no rank, so the rank field is left blank
+                    // instead of showing "0".
+                    if (data.PlayerScore.rank != 0)
+                    {
+                        playerText.rank.text = data.PlayerScore.rank.ToString();
+                    }
+                    else
+                    {
+                        playerText.rank.text = string.Empty;
+                    }
                 
-                // Removing the ball part and dividing by 1000 gives back the score: (42210 - 210)
-                // / 1000 = 42.
-                playerText.score.text = ((data.PlayerScore.value - data.PlayerScore.value % 1000) / 1000).ToString();
+                    // Removing the ball part and dividing by 1000 gives back the score: (42210 - 210)
+                    // / 1000 = 42.
+                    playerText.score.text = ((data.PlayerScore.value - data.PlayerScore.value % 1000) / 1000).ToString();
+                }
 
                 // Names are fetched as one batch for all listed IDs. The slots are filled only
                 // inside this callback, after the lookup dictionary is populated.
@@ -216,7 +220,8 @@ public class UIManager : MonoBehaviour
                         if (index < leaderboardText.Length)
                         {
                             leaderboardText[index].ball.sprite = ballManager.GetSprite((int)(score.value % 1000));
-                            leaderboardText[index].username.text = userNames[score.userID];
+                            // A player whose profile the lookup didn't return shows "-" for a name.
+                            leaderboardText[index].username.text = userNames.TryGetValue(score.userID, out string userName) ? userName : "-";
                             leaderboardText[index].rank.text = score.rank.ToString();
                             leaderboardText[index].score.text = ((score.value - score.value % 1000) / 1000).ToString();
                         }

@@ -112,6 +112,12 @@ namespace GooglePlayGames
         /// </summary>
         public bool refusesSignIn;
 
+        /// <summary>
+        /// Set only by a test's own call: scores then fail to load, as with no network, and come
+        /// back with no entries and no player score.
+        /// </summary>
+        public bool scoresFailToLoad;
+
         public ILocalUser localUser => this;
         public string id => "local";
         public string userName => userNames[id];
@@ -135,6 +141,9 @@ namespace GooglePlayGames
             callback(authenticated);
         }
 
+        /// <summary>
+        /// A null name is a player whose profile the user lookup no longer finds.
+        /// </summary>
         public void AddPlayer(string playerId, string displayName, string board, long score)
         {
             userNames[playerId] = displayName;
@@ -147,11 +156,16 @@ namespace GooglePlayGames
 
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
         {
-            callback(userIDs.Where(userNames.ContainsKey).Select(userID => (IUserProfile)new PlayGamesUserProfile(userNames[userID], userID, "")).ToArray());
+            callback(userIDs.Where(userID => userNames.GetValueOrDefault(userID) != null).Select(userID => (IUserProfile)new PlayGamesUserProfile(userNames[userID], userID, "")).ToArray());
         }
 
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
+            if (scoresFailToLoad)
+            {
+                callback(new LeaderboardScoreData { Scores = new IScore[0] });
+                return;
+            }
             var ranked = boards.GetValueOrDefault(leaderboardId, new Dictionary<string, long>()).OrderByDescending(entry => entry.Value)
                 .Select((entry, index) => (IScore)new Score(entry.Key, entry.Value, index + 1)).ToArray();
             callback(new LeaderboardScoreData

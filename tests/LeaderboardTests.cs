@@ -32,6 +32,28 @@ public class LeaderboardTests
     }
 
     [Fact]
+    public void APlayerWithoutAProfileOrAFailedLoadStillOpensThePanel()
+    {
+        var host = Play.Start(("hs", 42), ("hsb", 5));
+        PlayGamesPlatform.Instance.AddPlayer("gone", null, UIManager.LeaderboardId, 50007);
+        host.Run("click leaderboard");
+        host.Run("wait 1");
+        Assert.Equal(new[] { "Australia", "-", "1", "50" }, Row(host, "Row0"));
+        Assert.Equal(new[] { "Armenia", "Player", "2", "42" }, Row(host, "Row1"));
+        host.Run("back");
+        host.Run("wait 1");
+
+        PlayGamesPlatform.Instance.scoresFailToLoad = true;
+        host.Run("click leaderboard");
+        host.Run("wait 1");
+        Assert.Equal(1, host.Get<CanvasGroup>("Leaderboard").alpha);
+        Assert.Equal(new[] { "DefaultBall", "-", "-", "-" }, Row(host, "Row0"));
+        host.Run("back");
+        host.Run("wait 0.7");
+        Assert.True(host.Get<Ball>("Ball").Interactable);
+    }
+
+    [Fact]
     public void ARefusedSignInBringsTheMenuBackAndOpensNothing()
     {
         var host = Play.Start();
