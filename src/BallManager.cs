@@ -39,7 +39,7 @@ public class BallManager : MonoBehaviour
     /// <summary>
     /// A true entry means owned: it shows unlockSprite and hides the price.
     /// </summary>
-    private bool[] lockedBalls = new bool[212];
+    private bool[] unlockedBalls = new bool[212];
 
     [SerializeField]
     private TextMeshProUGUI countryCodeText;
@@ -116,11 +116,11 @@ public class BallManager : MonoBehaviour
         {
             if (PlayerPrefs.GetInt("b" + i.ToString(), 0) == 1)
             {
-                lockedBalls[i] = true;
+                unlockedBalls[i] = true;
             }
             else
             {
-                lockedBalls[i] = false;
+                unlockedBalls[i] = false;
             }
 
         }
@@ -184,7 +184,7 @@ public class BallManager : MonoBehaviour
     {
         var index = currentCountry + currentBallIndex;
 
-        if (lockedBalls[Mod(index, countryDataArray.Length)] == true)
+        if (unlockedBalls[Mod(index, countryDataArray.Length)] == true)
         {
             // Sprite and price are only touched when the state changes.
             if (buyImage.sprite != unlockSprite)
@@ -378,7 +378,7 @@ public class BallManager : MonoBehaviour
         realBall.sprite = ballImages[currentBallIndex].sprite;
         PlayerPrefs.SetInt("b", currentCountry);
         // The ownership flag is saved under the ball's own index, while "b" keeps currentCountry.
-        lockedBalls[Mod(currentCountry + 2, countryDataArray.Length)] = true;
+        unlockedBalls[Mod(currentCountry + 2, countryDataArray.Length)] = true;
         PlayerPrefs.SetInt("b" + (Mod(currentCountry + 2, countryDataArray.Length)).ToString(), 1);
         CloseConfirmationPanel();
     }
@@ -391,7 +391,7 @@ public class BallManager : MonoBehaviour
             // ballImages[currentBallIndex] is the ball at currentCountry + 2.
             if (Mathf.Abs(customScrollRect.velocity.x) < 75 && customScrollRect.horizontalNormalizedPosition < 0.7f && customScrollRect.horizontalNormalizedPosition > 0.3f)
             {
-                if (lockedBalls[Mod(currentCountry + 2, countryDataArray.Length)] == false)
+                if (unlockedBalls[Mod(currentCountry + 2, countryDataArray.Length)] == false)
                 {
                     if (PlayerPrefs.GetInt("k", 0) > 0)
                     {
