@@ -9,7 +9,7 @@ public class ScoreManager : MonoBehaviour
     [SerializeField] TMP_Text scoreText;
     int score = 0;
     [SerializeField] AnimationCurve curve;
-    Coroutine co;
+    Coroutine scoreTextCR;
 
     [SerializeField] Transform leftVuvu, rightVuvu;
     [SerializeField] AnimationCurve vuvuScaleCurve;
@@ -20,7 +20,7 @@ public class ScoreManager : MonoBehaviour
 
     [SerializeField] Transform ball, ballCollider;
     Coroutine ballCR;
-    Coroutine ballCoCR;
+    Coroutine ballColliderCR;
 
     [SerializeField] AnimationCurve curve2;
 
@@ -90,10 +90,10 @@ public class ScoreManager : MonoBehaviour
 
         if(score == 15)
         {
-            if(co != null)
+            if(scoreTextCR != null)
             {
-                StopCoroutine(co);
-                co = null;
+                StopCoroutine(scoreTextCR);
+                scoreTextCR = null;
             }
 
             StartCoroutine(VuvuzelaCelebration());
@@ -106,10 +106,10 @@ public class ScoreManager : MonoBehaviour
 
         if(score == 25)
         {
-            if(co != null)
+            if(scoreTextCR != null)
             {
-                StopCoroutine(co);
-                co = null;
+                StopCoroutine(scoreTextCR);
+                scoreTextCR = null;
             }
 
             StartCoroutine(VuvuzelaCelebration());
@@ -122,10 +122,10 @@ public class ScoreManager : MonoBehaviour
 
         if(score == 35)
         {
-            if(co != null)
+            if(scoreTextCR != null)
             {
-                StopCoroutine(co);
-                co = null;
+                StopCoroutine(scoreTextCR);
+                scoreTextCR = null;
             }
 
             StartCoroutine(VuvuzelaCelebration());
@@ -140,13 +140,13 @@ public class ScoreManager : MonoBehaviour
                 StopCoroutine(ballCR);
             }
 
-            if(ballCoCR != null)
+            if(ballColliderCR != null)
             {
-                StopCoroutine(ballCoCR);
+                StopCoroutine(ballColliderCR);
             }
 
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * 1.5f, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 1.5f, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 1.5f, 0.25f, curve2));
         }
 
         if(score == 65)
@@ -161,13 +161,13 @@ public class ScoreManager : MonoBehaviour
                 StopCoroutine(ballCR);
             }
 
-            if(ballCoCR != null)
+            if(ballColliderCR != null)
             {
-                StopCoroutine(ballCoCR);
+                StopCoroutine(ballColliderCR);
             }
 
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * 1f, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 1f, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 1f, 0.25f, curve2));
         }
 
         if(score == 90)
@@ -182,13 +182,13 @@ public class ScoreManager : MonoBehaviour
                 StopCoroutine(ballCR);
             }
 
-            if(ballCoCR != null)
+            if(ballColliderCR != null)
             {
-                StopCoroutine(ballCoCR);
+                StopCoroutine(ballColliderCR);
             }
 
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * 3.5f, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 3.5f, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 3.5f, 0.25f, curve2));
         }
 
         if(score == 110)
@@ -203,13 +203,13 @@ public class ScoreManager : MonoBehaviour
                 StopCoroutine(ballCR);
             }
 
-            if(ballCoCR != null)
+            if(ballColliderCR != null)
             {
-                StopCoroutine(ballCoCR);
+                StopCoroutine(ballColliderCR);
             }
 
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * 2f, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 2f, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 2f, 0.25f, curve2));
         }
 
         if((score + 10) > 125 && (score + 10) % 25 == 0)
@@ -221,7 +221,7 @@ public class ScoreManager : MonoBehaviour
         {
             float size = UnityEngine.Random.Range(1f, 3.5f);
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * size, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * size, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * size, 0.25f, curve2));
         }
     }
 
@@ -231,7 +231,7 @@ public class ScoreManager : MonoBehaviour
         {
             isIdle = true;
 
-            co = StartCoroutine(LerpUtils.LerpScale(0, scoreText.transform, new Vector3(0.45f, 0.45f, 0.45f), 1.25f, curve));
+            scoreTextCR = StartCoroutine(LerpUtils.LerpScale(0, scoreText.transform, new Vector3(0.45f, 0.45f, 0.45f), 1.25f, curve));
 
             if(score > PlayerPrefs.GetInt("hs", 0))
             {  
@@ -256,15 +256,15 @@ public class ScoreManager : MonoBehaviour
                 StopCoroutine(ballCR);
             }
 
-            if(ballCoCR != null)
+            if(ballColliderCR != null)
             {
-                StopCoroutine(ballCoCR);
+                StopCoroutine(ballColliderCR);
             }
 
             audioCR = StartCoroutine(DeRampAudioPitch());
 
             ballCR = StartCoroutine(LerpUtils.LerpScale(0, ball, Vector2.one * 2f, 0.25f, curve2));
-            ballCoCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 2f, 0.25f, curve2));
+            ballColliderCR = StartCoroutine(LerpUtils.LerpScale(0, ballCollider, Vector2.one * 2f, 0.25f, curve2));
         }
     }
 
