@@ -45,20 +45,20 @@ public class TextManager : MonoBehaviour
                
         if(destroyTextBox && collidingTitle.health <= 0)
         {
-            GameObject goo = Instantiate(prefab);
-            currentTitleGroup = goo;
+            GameObject titleGroup = Instantiate(prefab);
+            currentTitleGroup = titleGroup;
 
-            goo.transform.position = new Vector3(0f, 5f, 0f);
+            titleGroup.transform.position = new Vector3(0f, 5f, 0f);
 
-            MeshRenderer[] tempRenders = goo.GetComponentsInChildren<MeshRenderer>();
-            for(int i = 0; i < tempRenders.Length; i++)
+            MeshRenderer[] renderers = titleGroup.GetComponentsInChildren<MeshRenderer>();
+            for(int i = 0; i < renderers.Length; i++)
             {
                 sortOrder++;
 
-                tempRenders[i].sortingOrder = sortOrder;
+                renderers[i].sortingOrder = sortOrder;
             }
 
-            StartCoroutine(LerpUtils.LerpPosition(0, goo.transform, new Vector3(0f, 0.65f, 0f), 0.65f, curve));
+            StartCoroutine(LerpUtils.LerpPosition(0, titleGroup.transform, new Vector3(0f, 0.65f, 0f), 0.65f, curve));
         }
     }
 
@@ -90,20 +90,20 @@ public class TextManager : MonoBehaviour
                 titles.Add(currentTitle.GetComponent<Rigidbody2D>());
             }
 
-            GameObject goo = Instantiate(prefab);
-            currentTitleGroup = goo;
+            GameObject titleGroup = Instantiate(prefab);
+            currentTitleGroup = titleGroup;
 
-            goo.transform.position = new Vector3(0f, 5f, 0f);
+            titleGroup.transform.position = new Vector3(0f, 5f, 0f);
 
-            MeshRenderer[] tempRenders = goo.GetComponentsInChildren<MeshRenderer>();
-            for(int i = 0; i < tempRenders.Length; i++)
+            MeshRenderer[] renderers = titleGroup.GetComponentsInChildren<MeshRenderer>();
+            for(int i = 0; i < renderers.Length; i++)
             {
                 sortOrder++;
 
-                tempRenders[i].sortingOrder = sortOrder;
+                renderers[i].sortingOrder = sortOrder;
             }
 
-            StartCoroutine(LerpUtils.LerpPosition(0, goo.transform, new Vector3(0f, 0.65f, 0f), 0.65f, curve));
+            StartCoroutine(LerpUtils.LerpPosition(0, titleGroup.transform, new Vector3(0f, 0.65f, 0f), 0.65f, curve));
         }
 
         for(int i = 0; i < titles.Count; i++)
