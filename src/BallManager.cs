@@ -218,7 +218,7 @@ public class BallManager : MonoBehaviour
 
                     if (!ballSpriteDictionary.ContainsKey(name))
                     {
-                        ballImages[i].sprite = Resources.Load<Sprite>("HD_Balls/" + countryDataArray[Mod(currentCountry + i, countryDataArray.Length)].Name);
+                        ballImages[i].sprite = Resources.Load<Sprite>("HD_Balls/" + name);
                         ballSpriteDictionary.Add(name, ballImages[i].sprite);
                     }
                     else
@@ -245,7 +245,7 @@ public class BallManager : MonoBehaviour
                     string name = countryDataArray[Mod(currentCountry + i, countryDataArray.Length)].Name;
                     if (!ballSpriteDictionary.ContainsKey(name))
                     {
-                        ballImages[i].sprite = Resources.Load<Sprite>("HD_Balls/" + countryDataArray[Mod(currentCountry + i, countryDataArray.Length)].Name);
+                        ballImages[i].sprite = Resources.Load<Sprite>("HD_Balls/" + name);
                         ballSpriteDictionary.Add(name, ballImages[i].sprite);
                     }
                     else
